@@ -46,6 +46,10 @@ namespace NavigationServer
             {
                 return "[" + string.Join(", ", array.Select(Show)) + "]";
             }
+            if (value is string)
+            {
+                return "\"" + value + "\"";
+            }
             return value == null ? "null" : value.ToString();
         }
 

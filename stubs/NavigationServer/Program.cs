@@ -6,17 +6,27 @@ using DpnavBridge.ServiceReference;
 
 namespace NavigationServer
 {
-    static class Program
+    public static class Program
     {
-        static void Main(string[] args)
+        /// <summary>
+        /// Hosts NavigationService on this machine at the address that ServiceWrapper builds.
+        /// </summary>
+        public static ServiceHost Open(string port)
         {
             var host = new ServiceHost(typeof(NavigationService));
             host.AddServiceEndpoint(typeof(INavigationService), new NetTcpBinding(SecurityMode.None),
-                "net.tcp://localhost:" + args[0] + "/INavigationService");
+                "net.tcp://localhost:" + port + "/INavigationService");
             host.Open();
+            return host;
+        }
+
+        static void Main(string[] args)
+        {
+            var host = Open(args[0]);
             Console.WriteLine("Listening on port " + args[0]);
             // Runs until killed, whatever becomes of standard input.
             Thread.Sleep(Timeout.Infinite);
+            GC.KeepAlive(host);
         }
     }
 }
