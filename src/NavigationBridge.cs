@@ -54,7 +54,12 @@ namespace DpnavBridge
             // Kept so InicializaServer can rebuild the channel after a dropped connection.
             g_valueA = valueA;
             g_valueB = valueB;
-            // Each call builds a new channel and replaces the current one.
+            // Each call builds a new channel and replaces the current one, which is aborted first:
+            // after a dropped connection it may be faulted, and then Close would throw.
+            if (com != null)
+            {
+                ((IClientChannel)com).Abort();
+            }
             com = new ServiceWrapper<INavigationService>(valueA, valueB).Channel;
         }
 
