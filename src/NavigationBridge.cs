@@ -348,13 +348,13 @@ namespace DpnavBridge
                 // Connection failures are not thrown. They return 0 with the exception text in
                 // p_txtError and 0 in p_data_out, so callers must check p_txtError as well as the
                 // return value.
-                p_data_out = (Object)0;
+                p_data_out = 0;
                 p_txtError = ex.Message;
                 return 0;
             }
             catch (TimeoutException ex)
             {
-                p_data_out = (Object)0;
+                p_data_out = 0;
                 p_txtError = ex.Message;
                 return 0;
             }
