@@ -88,24 +88,22 @@ namespace DpnavBridge
             catch (CommunicationException)
             {
                 InicializaServer();
-                Object di1;
-                di1 = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (di1 == null)
+                di = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (di == null)
                 {
                     return DBNull.Value;
                 }
-                return di1;
+                return di;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                Object di1;
-                di1 = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                if (di1 == null)
+                di = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
+                if (di == null)
                 {
                     return DBNull.Value;
                 }
-                return di1;
+                return di;
             }
             catch (Exception ex)
             {
@@ -159,18 +157,16 @@ namespace DpnavBridge
             catch (CommunicationException)
             {
                 InicializaServer();
-                Object di1;
-                di1 = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref PParams, ref OwnerData);
+                di = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref PParams, ref OwnerData);
                 Params = "";
-                return di1;
+                return di;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                Object di1;
-                di1 = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref PParams, ref OwnerData);
+                di = com.AS_GetRecords(ProviderName, Count, out RecsOut, Options, CommandText, ref PParams, ref OwnerData);
                 Params = "";
-                return di1;
+                return di;
             }
             catch (Exception ex)
             {
@@ -486,8 +482,7 @@ namespace DpnavBridge
             try
             {
                 Object[] impDataIn = (Object[])pDataIN;
-                Int32 rb = com.GenerarRMT(impDataIn);
-                return rb;
+                return com.GenerarRMT(impDataIn);
             }
             catch (FaultException ee)
             {
@@ -555,22 +550,18 @@ namespace DpnavBridge
             catch (CommunicationException)
             {
                 InicializaServer();
-                Object[] impDataIn1;
-                Object[] lData1;
-                impDataIn1 = (Object[])pDataIN;
-                Int32 rb1 = com.EjecutarSQL(impDataIn1, out lData1, out pStError);
-                pDataOUT = lData1;
-                return rb1;
+                impDataIn = (Object[])pDataIN;
+                rb = com.EjecutarSQL(impDataIn, out lData, out pStError);
+                pDataOUT = lData;
+                return rb;
             }
             catch (TimeoutException)
             {
                 InicializaServer();
-                Object[] impDataIn1;
-                Object[] lData1;
-                impDataIn1 = (Object[])pDataIN;
-                Int32 rb1 = com.EjecutarSQL(impDataIn1, out lData1, out pStError);
-                pDataOUT = lData1;
-                return rb1;
+                impDataIn = (Object[])pDataIN;
+                rb = com.EjecutarSQL(impDataIn, out lData, out pStError);
+                pDataOUT = lData;
+                return rb;
             }
             catch (Exception ex)
             {
